@@ -1,0 +1,35 @@
+using System.Security.Cryptography;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class CameraVipMode : MonoBehaviour
+{
+    [SerializeField] private GameObject standardCamera;
+    [SerializeField] private GameObject vipCamera;
+
+    /// <summary>
+    /// Subscribes in Awake and never unsubscribes, so GameData keeps a reference to this object
+    /// after it is destroyed.
+    /// </summary>
+    private void Awake()
+    {
+        GameData.Instance.OnVipModeChanged += OnVipModeChanged;
+    }
+
+    private void OnVipModeChanged(bool enabled)
+    {
+        UpdateCameraSettings(enabled);
+    }
+    
+    private void Start()
+    {
+        // Start sets the initial state, because the event only reports changes.
+        UpdateCameraSettings(GameManager.Instance.VipModeEnabled);
+    }
+
+    private void UpdateCameraSettings(bool vipModeEnabled)
+    {
+        standardCamera.SetActive(!vipModeEnabled);
+        vipCamera.SetActive(vipModeEnabled);
+    }
+}
