@@ -125,6 +125,7 @@ public class AdsController : MonoBehaviour
         Debug.Log("InitializeSdk");
         
         MaxSdkCallbacks.OnSdkInitializedEvent += OnSdkInitialized;
+        MaxSdk.InitializeSdk();
     }
 
     public void InitializeInterstitialAds()
@@ -241,10 +242,16 @@ public class AdsController : MonoBehaviour
     public void InitializeBannerAds()
     {
         Debug.Log("InitializeBannerAds");
+        
+        // Attach callback
+        MaxSdkCallbacks.OnBannerAdLoadedEvent += BannerAdLoaded;
+        MaxSdkCallbacks.OnBannerAdLoadFailedEvent += BannerAdLoadFailed;
+        MaxSdk.CreateBanner(BANNER_AD_ID, MaxSdkBase.BannerPosition.BottomCenter);
     }
 
     public void ShowBanner()
     {
+        MaxSdk.ShowBanner(BANNER_AD_ID);
     }
 
     private void BannerAdLoaded(string obj)
