@@ -7,6 +7,8 @@ public class CameraAndSoundTests
     [Fact]
     public void CameraFollow_AlignsOnEnable_FollowsForwardOnly_BackTooInVipMode()
     {
+        Screen.width = 1080;
+        Screen.height = 2400;
         Scene scene = Launch.Fresh();
         Transform player = scene.Find("Player").transform;
         Assert.Equal(3f, scene.Find("StandardCamera").transform.position.x);
@@ -30,7 +32,9 @@ public class CameraAndSoundTests
     [InlineData(1440, 1920, 60f)]
     public void CameraFov_KeepsReferenceHorizontalFov_NeverBelowMin(int width, int height, float fov)
     {
-        Scene scene = Launch.Fresh(screenWidth: width, screenHeight: height);
+        Screen.width = width;
+        Screen.height = height;
+        Scene scene = Launch.Fresh();
 
         Assert.Equal(fov, scene.Find("StandardCamera").GetComponent<Camera>().fieldOfView, 1);
     }

@@ -15,18 +15,16 @@ using Xunit;
 public static class Launch
 {
     /// <summary>A fresh install, with what <paramref name="saved"/> stores saved before the launch.</summary>
-    public static Scene Fresh(MaxSdkBase.ConsentDialogState consentState = MaxSdkBase.ConsentDialogState.Unknown,
-        Action<GameData> saved = null, int screenWidth = 1080, int screenHeight = 2400)
+    public static Scene Fresh(MaxSdkBase.ConsentDialogState consentState = MaxSdkBase.ConsentDialogState.Unknown, Action<GameData> saved = null)
     {
         GameData data = new GameData();
         saved?.Invoke(data);
         data.Save();
-        return Again(consentState, screenWidth, screenHeight);
+        return Again(consentState);
     }
 
     /// <summary>The next launch: GameData is loaded afresh from its file.</summary>
-    public static Scene Again(MaxSdkBase.ConsentDialogState consentState = MaxSdkBase.ConsentDialogState.Unknown,
-        int screenWidth = 1080, int screenHeight = 2400)
+    public static Scene Again(MaxSdkBase.ConsentDialogState consentState = MaxSdkBase.ConsentDialogState.Unknown)
     {
         typeof(GameData).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         foreach (FieldInfo field in typeof(MaxSdkCallbacks).GetFields().Concat(typeof(GdprUI).GetFields(BindingFlags.Static | BindingFlags.NonPublic)))
@@ -40,8 +38,6 @@ public static class Launch
         GameAnalytics.Initialized = false;
         FB.IsInitialized = false;
         Time.time = Time.realtimeSinceStartup = 0;
-        Screen.width = screenWidth;
-        Screen.height = screenHeight;
 
         Scene scene = Scene.Load();
         scene.Frame(0);
