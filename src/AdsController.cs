@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using UnityEngine;
 
 /// <summary>
@@ -27,6 +28,8 @@ public class AdsController : MonoBehaviour
     private bool timerEnabled = true;
     
     private event Action onRewardedSuccessful;
+    // Java plugin messages arrive on a Java thread; Update runs them on the main thread.
+    private readonly ConcurrentQueue<Action> pluginActions = new ConcurrentQueue<Action>();
     public event Action OnRewardedLoaded;
     
     public static AdsController Instance { get; private set; }
@@ -107,6 +110,11 @@ public class AdsController : MonoBehaviour
         if (timerEnabled)
         {
             timeElapsed += Time.deltaTime;
+        }
+
+        while (pluginActions.TryDequeue(out Action action))
+        {
+            action();
         }
     }
 
@@ -448,13 +456,12 @@ public class AdsController : MonoBehaviour
             }
             else if (msg.Equals("rewardedvideo"))
             {
-                // Runs on whatever thread the Java side calls from, and depends on Instance being
-                // set.
-                Instance.ReceiveVideoReward();
+                // Queued for the main thread's next Update; depends on Instance being set.
+                Instance.pluginActions.Enqueue(Instance.ReceiveVideoReward);
             }
             else if (msg.Equals("rewardedvideoFailed"))
             {
-                Instance.OnShowRewardedFailed();
+                Instance.pluginActions.Enqueue(Instance.OnShowRewardedFailed);
             }
         }
     }

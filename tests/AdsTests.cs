@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -119,19 +120,24 @@ public class AdsTests
     [Fact]
     public void Rewarded_JavaReward_CallsCallbackOnce_EvenWithMaxReward()
     {
-        Launch.Fresh();
+        Scene scene = Launch.Fresh();
         AdsController ads = AdsController.Instance;
         bool loaded = false;
         ads.OnRewardedLoaded += () => loaded = true;
-        int rewards = 0;
+        int rewards = 0, rewardThread = 0;
 
-        ads.ShowRewarded(() => rewards++);
+        ads.ShowRewarded(() => { rewards++; rewardThread = Environment.CurrentManagedThreadId; });
         Assert.Equal(1, Launch.Requests("showvideo"));
         Assert.True(ads.IsRewardedPlaying);
 
-        UnityPlayerActivity.Current.Answer("rewardedvideo");
+        // Java answers on its own thread; the reward waits for the main thread's next frame.
+        Thread java = new Thread(() => UnityPlayerActivity.Current.Answer("rewardedvideo"));
+        java.Start();
+        java.Join();
+        scene.Frame(0.02f);
         MaxSdkCallbacks.OnRewardedAdReceivedRewardEvent("id", new MaxSdkBase.Reward());
         Assert.Equal(1, rewards);
+        Assert.Equal(Environment.CurrentManagedThreadId, rewardThread);
         Assert.False(ads.IsRewardedPlaying);
 
         MaxSdkCallbacks.OnRewardedAdLoadedEvent("id");
@@ -141,10 +147,10 @@ public class AdsTests
     [Fact]
     public void Rewarded_Failures_ClearPlaying()
     {
-        Launch.Fresh();
+        Scene scene = Launch.Fresh();
         Action[] failures =
         {
-            () => UnityPlayerActivity.Current.Answer("rewardedvideoFailed"),
+            () => { UnityPlayerActivity.Current.Answer("rewardedvideoFailed"); scene.Frame(0); },
             () => MaxSdkCallbacks.OnRewardedAdLoadFailedEvent("id", 204),
             () => MaxSdkCallbacks.OnRewardedAdFailedToDisplayEvent("id", -1)
         };
