@@ -58,6 +58,9 @@ public class Scene
         return scene;
     }
 
+    /// <summary>Unloads the scene: every object is destroyed.</summary>
+    public void Unload() => objects.ForEach(GameObject.Destroy);
+
     public GameObject Find(string name) => objects.First(o => o.name == name);
 
     /// <summary>

@@ -8,12 +8,17 @@ public class CameraVipMode : MonoBehaviour
     [SerializeField] private GameObject vipCamera;
 
     /// <summary>
-    /// Subscribes in Awake and never unsubscribes, so GameData keeps a reference to this object
-    /// after it is destroyed.
+    /// Subscribes in Awake and unsubscribes in OnDestroy, so GameData keeps no reference to this
+    /// object after it is destroyed.
     /// </summary>
     private void Awake()
     {
         GameData.Instance.OnVipModeChanged += OnVipModeChanged;
+    }
+
+    private void OnDestroy()
+    {
+        GameData.Instance.OnVipModeChanged -= OnVipModeChanged;
     }
 
     private void OnVipModeChanged(bool enabled)

@@ -47,6 +47,7 @@ namespace UnityEngine
         private readonly List<Component> components = new();
         public string name;
         public string tag = "Untagged";
+        private bool destroyed;
 
         public GameObject(string name)
         {
@@ -76,6 +77,10 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
+            if (destroyed)
+            {
+                throw new InvalidOperationException(name + " has been destroyed");
+            }
             if (value == activeSelf)
             {
                 return;
@@ -92,6 +97,14 @@ namespace UnityEngine
                     Call(behaviour, "OnDisable");
                 }
             }
+        }
+
+        /// <summary>Destroys the object: OnDisable, then OnDestroy; a destroyed object throws when it is used.</summary>
+        public static void Destroy(GameObject obj)
+        {
+            obj.SetActive(false);
+            obj.SendMessage("OnDestroy");
+            obj.destroyed = true;
         }
 
         public bool CompareTag(string tag) => this.tag == tag;

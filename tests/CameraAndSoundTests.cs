@@ -53,6 +53,10 @@ public class CameraAndSoundTests
         GameData.Instance.VipMode = false;
         Assert.True(scene.Find("StandardCamera").activeSelf);
         Assert.False(scene.Find("VipCamera").activeSelf);
+
+        // GameData outlives the scene; a change after the unload must not reach the destroyed cameras.
+        scene.Unload();
+        GameData.Instance.VipMode = true;
     }
 
     [Fact]
