@@ -62,9 +62,9 @@ public class CameraFollow : MonoBehaviour
 
     public void Align()
     {
-        // Align ignores offset, so until the first LateUpdate the camera sits directly over the
-        // target.
-        Vector3 targetPos = trackingObject.position;
+        // Align places the camera at the offset position at once, so the forward-only follow
+        // starts from there.
+        Vector3 targetPos = trackingObject.position - offset;
         Vector3 pos = transform.position;
 
         pos.x = targetPos.x;

@@ -11,9 +11,10 @@ public class CameraAndSoundTests
         Screen.height = 2400;
         Scene scene = Launch.Fresh();
         Transform player = scene.Find("Player").transform;
-        Assert.Equal(3f, scene.Find("StandardCamera").transform.position.x);
+        // The offset's x of 2 is scaled by 0.8 for a 1080x2400 screen against 1080x1920, so the aligned
+        // camera sits 1.6 behind the player at 3.
+        Assert.Equal(1.4f, scene.Find("StandardCamera").transform.position.x, 3);
 
-        // The offset's x of 2 is scaled by 0.8 for a 1080x2400 screen against 1080x1920.
         player.position = new Vector3(10, 0, 0);
         scene.Frame(0.02f);
         Assert.Equal(8.4f, scene.Find("StandardCamera").transform.position.x, 3);
