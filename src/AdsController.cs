@@ -72,6 +72,28 @@ public class AdsController : MonoBehaviour
         InitializeSdk();
     }
 
+    /// <summary>
+    /// Leaves the static GDPR and MAX events, so a destroyed instance is no longer called.
+    /// </summary>
+    private void OnDestroy()
+    {
+        GdprUI.OnConsentDialogShownEvent -= OnConsentDialogShown;
+        MaxSdkCallbacks.OnSdkInitializedEvent -= OnSdkInitialized;
+        MaxSdkCallbacks.OnInterstitialLoadedEvent -= OnInterstitialLoadedEvent;
+        MaxSdkCallbacks.OnInterstitialLoadFailedEvent -= OnInterstitialFailedEvent;
+        MaxSdkCallbacks.OnInterstitialAdFailedToDisplayEvent -= InterstitialFailedToDisplayEvent;
+        MaxSdkCallbacks.OnInterstitialHiddenEvent -= OnInterstitialDismissedEvent;
+        MaxSdkCallbacks.OnInterstitialDisplayedEvent -= InterstitialDisplayed;
+        MaxSdkCallbacks.OnRewardedAdLoadedEvent -= OnRewardedAdLoadedEvent;
+        MaxSdkCallbacks.OnRewardedAdHiddenEvent -= OnRewardedAdDismissedEvent;
+        MaxSdkCallbacks.OnRewardedAdLoadFailedEvent -= OnRewardedAdFailedEvent;
+        MaxSdkCallbacks.OnRewardedAdFailedToDisplayEvent -= RewardedAdFailedToDisplayEvent;
+        MaxSdkCallbacks.OnRewardedAdDisplayedEvent -= RewardedAdDisplayed;
+        MaxSdkCallbacks.OnRewardedAdReceivedRewardEvent -= OnRewardedVideoReceivedReward;
+        MaxSdkCallbacks.OnBannerAdLoadedEvent -= BannerAdLoaded;
+        MaxSdkCallbacks.OnBannerAdLoadFailedEvent -= BannerAdLoadFailed;
+    }
+
     private void OnConsentDialogShown()
     {
         Debug.Log("OnConsentDialogShown");

@@ -181,5 +181,12 @@ public class AdsTests
         GameManager.Instance.NoAds = true;
         MaxSdkCallbacks.OnBannerAdLoadedEvent("id");
         Assert.False(Active(scene, "BannerBack"));
+
+        // After the scene reloads, MAX's events reach only the new scene's AdsController.
+        scene.Unload();
+        scene = Scene.Load();
+        scene.Frame(0);
+        MaxSdkCallbacks.OnBannerAdLoadedEvent("id");
+        Assert.True(Active(scene, "BannerBack"));
     }
 }
