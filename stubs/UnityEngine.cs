@@ -99,7 +99,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Destroys the object: OnDisable, then OnDestroy; a destroyed object throws when it is used.</summary>
+        /// <summary>Destroys the object: OnDisable, then OnDestroy; a destroyed object throws on SetActive.</summary>
         public static void Destroy(GameObject obj)
         {
             obj.SetActive(false);
