@@ -17,13 +17,13 @@ public class CameraFovAdjuster : MonoBehaviour
     /// </summary>
     private void Start()
     {
-        float sourceAspect = (float) defaultWidth / (float) defaultHeight;
+        float sourceAspect = (float)defaultWidth / defaultHeight;
         float vFovRads = defaultFov * Mathf.Deg2Rad;
         // Example: 60 degrees vertical at 1080x1920 gives about 36 degrees horizontal; on a 9:20
         // screen that becomes about 73 degrees vertical.
         hFovRads = 2 * Mathf.Atan(Mathf.Tan(vFovRads / 2f) * sourceAspect);
 
-        float aspect = (float)Screen.width / (float)Screen.height;
+        float aspect = (float)Screen.width / Screen.height;
         float vFovNew = 2 * Mathf.Atan(Mathf.Tan(hFovRads / 2f) / aspect);
         thisCamera.fieldOfView = Mathf.Max(minFov, vFovNew * Mathf.Rad2Deg);
     }

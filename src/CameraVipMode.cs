@@ -1,6 +1,4 @@
-using System.Security.Cryptography;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class CameraVipMode : MonoBehaviour
 {
