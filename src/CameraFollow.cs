@@ -30,11 +30,9 @@ public class CameraFollow : MonoBehaviour
     {
         if (offsetByAspect)
         {
-            float h = (float)Screen.height;
-            float w = (float)Screen.width;
             // Example: a source aspect of 1080x1920 on a 1080x2400 screen gives mult = 1.778 /
             // 2.222 = 0.8, so the offset shrinks by a fifth.
-            float aspect = h / w;
+            float aspect = (float)Screen.height / Screen.width;
             
             float mult = (sourceAspect.y / sourceAspect.x) / aspect;
             // Scales the serialized offset in place once per Start, so it is not repeated on later
