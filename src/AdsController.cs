@@ -262,9 +262,9 @@ public class AdsController : MonoBehaviour
         Debug.Log("RewardedAdDisplayed: " + adUnitId);
     }
 
-    private void OnRewardedVideoReceivedReward(string arg1, MaxSdkBase.Reward arg2)
+    private void OnRewardedVideoReceivedReward(string adUnitId, MaxSdkBase.Reward reward)
     {
-        Debug.Log($"OnRewardedVideoReceivedReward: {arg1} {arg2}");
+        Debug.Log($"OnRewardedVideoReceivedReward: {adUnitId} {reward}");
         
         ReceiveVideoReward();
     }
@@ -284,18 +284,18 @@ public class AdsController : MonoBehaviour
         MaxSdk.ShowBanner(BANNER_AD_ID);
     }
 
-    private void BannerAdLoaded(string obj)
+    private void BannerAdLoaded(string adUnitId)
     {
-        Debug.Log("BannerAdLoaded: " + obj);
+        Debug.Log("BannerAdLoaded: " + adUnitId);
         if (!GameManager.Instance.NoAds && GameSettings.Instance.BannerBackEnabled)
         {
             bannerBack.SetActive(true);
         }
     }
 
-    private void BannerAdLoadFailed(string arg1, int arg2)
+    private void BannerAdLoadFailed(string adUnitId, int errorCode)
     {
-        Debug.Log($"BannerAdLoadFailed: {arg1} {arg2}");
+        Debug.Log($"BannerAdLoadFailed: {adUnitId} {errorCode}");
         bannerBack.SetActive(false);
     }
 
